@@ -192,7 +192,7 @@ namespace Solrelia.InventorAddIn
         {
             Global.LogHandler.LogInfo(m_uploadLogFile, "Running 'getprojects' command...");
 
-            string tdplibcmd = $"\"{ts_inst}bin\\UploadTdpToServer.exe\"";
+            string tdplibcmd = Global.Globals.UploadTdpExe;
 
             if (File.Exists(m_projectFile))
             {
@@ -212,7 +212,7 @@ namespace Solrelia.InventorAddIn
                 };
                 foreach (string arg in tdplibargs)
                 {
-                    process.StartInfo.ArgumentList.Add(arg);
+                    process.StartInfo.Arguments += " " + Commands.UploadTDPCommands.EncloseInQuotes(arg);
                 }
                 process.Start();
                 process.WaitForExit();
@@ -228,7 +228,7 @@ namespace Solrelia.InventorAddIn
         {
             Global.LogHandler.LogInfo(m_uploadLogFile, "Running 'getconfigs' command...");
 
-            string tdplibcmd = $"\"{ts_inst}bin\\UploadTdpToServer.exe\"";
+            string tdplibcmd = Global.Globals.UploadTdpExe;
 
             if (File.Exists(m_configFile))
             {
@@ -249,7 +249,7 @@ namespace Solrelia.InventorAddIn
                 };
                 foreach (string arg in tdplibargs)
                 {
-                    process.StartInfo.ArgumentList.Add(arg);
+                    process.StartInfo.Arguments += " " + Commands.UploadTDPCommands.EncloseInQuotes(arg);
                 }
                 process.Start();
                 process.WaitForExit();
@@ -265,7 +265,7 @@ namespace Solrelia.InventorAddIn
         {
             Global.LogHandler.LogInfo(m_uploadLogFile, "Running 'getformats' command...");
 
-            string tdplibcmd = $"\"{ts_inst}bin\\UploadTdpToServer.exe\"";
+            string tdplibcmd = Global.Globals.UploadTdpExe;
 
             if (File.Exists(m_formatFile))
             {
@@ -286,7 +286,7 @@ namespace Solrelia.InventorAddIn
                 };
                 foreach (string arg in tdplibargs)
                 {
-                    process.StartInfo.ArgumentList.Add(arg);
+                    process.StartInfo.Arguments += " " + Commands.UploadTDPCommands.EncloseInQuotes(arg);
                 }
                 process.Start();
                 process.WaitForExit();
@@ -535,7 +535,7 @@ namespace Solrelia.InventorAddIn
             string tdpName = ipjName + ".tdp";
             refDir = temp_dir + ipjName;
 
-            string tdpDir = temp_dir + "Solrelia_TDP\\";
+            string tdpDir = temp_dir + "Solrelia_TDP" + Path.DirectorySeparatorChar;
             string tdpFile = tdpDir + tdpName;
 
             // ensure tdp directory is created ready for tdp generation and IPJ localisation
@@ -587,9 +587,9 @@ namespace Solrelia.InventorAddIn
                 string logDirectory = logDirTextBox.Text;
                 
                 // ensure the log directory has a entry to separate the dir from any log file name
-                if (!logDirectory.EndsWith("\\"))
+                if (!logDirectory.EndsWith(Path.DirectorySeparatorChar.ToString()))
                 {
-                    logDirectory = logDirectory + "\\";
+                    logDirectory = logDirectory + Path.DirectorySeparatorChar;
                 }
 
                 m_userOptions = new UserOptionStructs.UserTVPOptionStruct
@@ -1102,9 +1102,9 @@ namespace Solrelia.InventorAddIn
 
         private GroupBox selectedGroupBox;
 
-        private Button uploadButton;
+        private System.Windows.Forms.Button uploadButton;
 
-        private Button logDirBrowseButton;
+        private System.Windows.Forms.Button logDirBrowseButton;
 
         private CheckBox logDirCheckbox;
 
@@ -1122,7 +1122,7 @@ namespace Solrelia.InventorAddIn
 
         private GroupBox connectionGroupBox;
 
-        private Button refreshButton;
+        private System.Windows.Forms.Button refreshButton;
 
         private TextBox serverTextBox;
 

@@ -23,6 +23,50 @@ namespace Solrelia.InventorAddIn
 
         #region ApplicationAddInServer Members
 
+        public void Activate(ApplicationAddInSite addInSiteObject, bool firstTime)
+        {
+            // keep the Inventor application object
+            m_inventorApp = addInSiteObject.Application;
+            Global.Globals.InventorApplication = m_inventorApp;
+
+            // Team Study installation, temp folder and diagnostics from the environment
+            Global.Globals.ts_inst = Environment.GetEnvironmentVariable("TS_inst");
+            Global.Globals.TempDirectory = System.IO.Path.GetTempPath();
+            if (!Global.Globals.TempDirectory.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
+            {
+                Global.Globals.TempDirectory += System.IO.Path.DirectorySeparatorChar;
+            }
+            if (Global.Globals.ts_inst != null)
+            {
+                Global.Globals.UploadTdpExe = System.IO.Path.Combine(Global.Globals.ts_inst, "bin", "UploadTdpToServer.exe");
+            }
+            Global.Globals.DiagnosticsOn = Environment.GetEnvironmentVariable("TS_TDP_Diagnostics") != null;
+
+            // create the main log file, if diagnostics are turned on
+            Global.LogHandler.MainLogFile = Global.Globals.TempDirectory + "inventor_tdp_addin.log";
+            if (Global.Globals.DiagnosticsOn)
+            {
+                using (System.IO.File.Create(Global.LogHandler.MainLogFile)) { }
+            }
+            Global.LogHandler.LogInfo($"Solrelia add-in activated, UploadTdpToServer.exe set to \"{Global.Globals.UploadTdpExe}\"");
+
+            // create the buttons
+            m_tvpBtn = new SolreliaButtons.UploadTDPButton("Upload TDP", "solreliaUploadTDP", CommandTypesEnum.kNonShapeEditCmdType, m_addInClientId,
+                                                           "Upload the active document with its referenced files as a TDP file to Team Study.",
+                                                           "Upload TDP to Team Study", "UploadTDP16.png", "UploadTDP32.png");
+            m_tsButtons = new List<Button> { m_tvpBtn };
+
+            // recreate the buttons when the ribbon is reset
+            m_uiEvents = m_inventorApp.UserInterfaceManager.UserInterfaceEvents;
+            uiEvents_OnResetRibbonInterfaceEventDelegate = new UserInterfaceEventsSink_OnResetRibbonInterfaceEventHandler(uiEvents_OnResetRibbonInterface);
+            m_uiEvents.OnResetRibbonInterface += uiEvents_OnResetRibbonInterfaceEventDelegate;
+
+            if (firstTime)
+            {
+                AddUserInterfaceButtons();
+            }
+        }
+
         public void Deactivate()
         {
             try

@@ -59,14 +59,14 @@ namespace Solrelia.InventorAddIn.Commands
             try
             {
                 // Guarantee folder path ends with backslash
-                if (!targetFolder.EndsWith("\\"))
+                if (!targetFolder.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
                 {
-                    targetFolder += "\\";
+                    targetFolder += System.IO.Path.DirectorySeparatorChar;
                 }
 
                 if (files.Count == 1)
                 {
-                    string targetFilePath = targetFolder + files[0].Substring(files[0].LastIndexOf('\\') + 1);
+                    string targetFilePath = targetFolder + files[0].Substring(files[0].LastIndexOf(System.IO.Path.DirectorySeparatorChar) + 1);
                     m_tdpRootFile = targetFilePath;
                     System.IO.Directory.CreateDirectory(targetFolder);
                     System.IO.File.Copy(files[0], targetFilePath, overwrite: true);
@@ -89,7 +89,7 @@ namespace Solrelia.InventorAddIn.Commands
                                 minLength = commonLastTokenIndex;
                                 break;
                             }
-                            if (files[fIndex][i] == '\\')
+                            if (files[fIndex][i] == System.IO.Path.DirectorySeparatorChar)
                             {   // Last match, otherwise we might just stay by chance at a '\' but end up being a different folder or file
                                 commonLastTokenIndex = i;
                             }
@@ -216,7 +216,7 @@ namespace Solrelia.InventorAddIn.Commands
                     };
                     foreach (string arg in argList)
                     {
-                        uploadProcess.StartInfo.ArgumentList.Add(arg ?? string.Empty);
+                        uploadProcess.StartInfo.Arguments += " " + EncloseInQuotes(arg ?? string.Empty);
                     }
 
                     uploadProcess.Start();
@@ -357,7 +357,7 @@ namespace Solrelia.InventorAddIn.Commands
                     };
                     foreach (string arg in argList)
                     {
-                        uploadProcess.StartInfo.ArgumentList.Add(arg ?? string.Empty);
+                        uploadProcess.StartInfo.Arguments += " " + EncloseInQuotes(arg ?? string.Empty);
                     }
 
                     uploadProcess.Start();
@@ -380,9 +380,13 @@ namespace Solrelia.InventorAddIn.Commands
             return 0;
         }
 
-        private static string EncloseInQuotes(string str)
+        internal static string EncloseInQuotes(string str)
         {
             string result = str;
+            if (result.Length == 0)
+            {
+                return "\"\"";
+            }
             if (!result.StartsWith("\""))
             {
                 result = "\"" + result;
