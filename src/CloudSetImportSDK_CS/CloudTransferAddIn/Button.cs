@@ -19,21 +19,20 @@ namespace Solrelia.InventorAddIn
         {
             // icons are read from the Resources folder beside the add-in
             m_iconFolder = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(typeof(Button).Assembly.Location), "Resources");
-            stdole.IPictureDisp standardIcon = null;
-            stdole.IPictureDisp largeIcon = null;
-            if (iconName16x16.Length > 0)
-            {
-                standardIcon = ConvertImage.ConvertToIPictureDisp(System.Drawing.Image.FromFile(System.IO.Path.Combine(m_iconFolder, iconName16x16)));
-            }
-            if (iconName32x32.Length > 0)
-            {
-                largeIcon = ConvertImage.ConvertToIPictureDisp(System.Drawing.Image.FromFile(System.IO.Path.Combine(m_iconFolder, iconName32x32)));
-            }
-
-            m_buttonDef = Global.Globals.InventorApplication.CommandManager.ControlDefinitions.AddButtonDefinition(displayName, internalName, cmdType, clientId,
-                                                                                                                   description, tooltip, standardIcon, largeIcon);
+            m_buttonDef = Global.Globals.InventorApplication.CommandManager.ControlDefinitions.AddButtonDefinition(displayName, internalName, cmdType, clientId, description, tooltip,
+                                                                                                                   LoadIcon(iconName16x16), LoadIcon(iconName32x32));
             ButtonDefinition_OnExecuteEventDelegate = new ButtonDefinitionSink_OnExecuteEventHandler(ButtonDefinition_OnExecute);
             m_buttonDef.OnExecute += ButtonDefinition_OnExecuteEventDelegate;
+        }
+
+        // Icon from the icon folder, or none where no name is given
+        private stdole.IPictureDisp LoadIcon(string iconName)
+        {
+            if (iconName.Length == 0)
+            {
+                return null;
+            }
+            return ConvertImage.ConvertToIPictureDisp(System.Drawing.Image.FromFile(System.IO.Path.Combine(m_iconFolder, iconName)));
         }
 
         /// <summary>

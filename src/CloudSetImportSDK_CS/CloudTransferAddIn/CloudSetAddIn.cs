@@ -31,11 +31,7 @@ namespace Solrelia.InventorAddIn
 
             // Team Study installation, temp folder and diagnostics from the environment
             Global.Globals.ts_inst = Environment.GetEnvironmentVariable("TS_inst");
-            Global.Globals.TempDirectory = System.IO.Path.GetTempPath();
-            if (!Global.Globals.TempDirectory.EndsWith(System.IO.Path.DirectorySeparatorChar.ToString()))
-            {
-                Global.Globals.TempDirectory += System.IO.Path.DirectorySeparatorChar;
-            }
+            Global.Globals.TempDirectory = System.IO.Path.GetTempPath();    // ends with a separator
             if (Global.Globals.ts_inst != null)
             {
                 Global.Globals.UploadTdpExe = System.IO.Path.Combine(Global.Globals.ts_inst, "bin", "UploadTdpToServer.exe");
