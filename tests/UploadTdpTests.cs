@@ -64,13 +64,21 @@ namespace Solrelia.InventorAddIn.Tests
         {
             Activate(Bracket());
             string[] shown = null;
+            Exception deselected = null;
             ClickUploadTdp(dialog =>
             {
                 Control<ListBox>(dialog, "projectListBox").SelectedIndex = 2;
                 Control<ListBox>(dialog, "configListBox").SelectedIndex = 2;
                 shown = new[] { "projectDescTextBox", "selectedProjectTextBox", "configDescTextBox", "selectedConfigTextBox" }.Select(name => Text(dialog, name)).ToArray();
+                // as Refresh's Items.Clear() does on Windows, leave nothing selected
+                deselected = Record.Exception(() =>
+                {
+                    Control<ListBox>(dialog, "projectListBox").SelectedIndex = -1;
+                    Control<ListBox>(dialog, "configListBox").SelectedIndex = -1;
+                });
             });
             Assert.Equal(new[] { "Gearbox redesign for the 2027 range", "Gearbox", "Translate with fine tolerances for manufacturing.", "Fine" }, shown);
+            Assert.Null(deselected);
         }
 
         [Fact]
@@ -113,6 +121,16 @@ namespace Solrelia.InventorAddIn.Tests
             }
             Assert.Equal(new[] { "Config: Tessellated", "Output: JT" }, System.IO.File.ReadAllLines(stored + ".txt"));
             Assert.True(System.IO.File.Exists(Path.Combine(m_work, "Solrelia_TDP", "Gearbox.tdp")));
+        }
+
+        [Fact]
+        public void UploadWithNoConfigsOnTheServerSendsTheDefaultConfig()
+        {
+            System.IO.File.WriteAllText(Path.Combine(Server, "configs.txt"), "");
+            Activate(Bracket());
+            List<string> messages = ClickUploadTdp(dialog => Click(dialog, "uploadButton"));
+            Assert.Equal(new[] { "TDP file sent to server." }, messages);
+            Assert.Equal(new[] { "Config: Default", "Output: STEP" }, System.IO.File.ReadAllLines(Path.Combine(Uploads, "alice@example.com", "Bracket.tdp.txt")));
         }
 
         [Fact]
@@ -168,7 +186,7 @@ namespace Solrelia.InventorAddIn.Tests
         }
 
         [Fact]
-        public void CreateAndUploadReturnErrorsForAMissingFolderFileOrUploader()
+        public void CreateAndUploadReturnErrorsForAMissingFolderFileOrUploaderOrARefusedLogin()
         {
             Activate(Bracket());
             UploadTDPCommands.GetReferenceFiles(m_inventorApp);
@@ -180,6 +198,10 @@ namespace Solrelia.InventorAddIn.Tests
             Assert.Equal("TDP root folder does not exist.", UploadTDPCommands.ErrorMessage);
             Assert.Equal(1, UploadTDPCommands.UploadTDPFile(tdpFile, options));
             Assert.Equal("TDP file does not exist.", UploadTDPCommands.ErrorMessage);
+
+            System.IO.File.WriteAllText(tdpFile, "");
+            Assert.Equal(1, UploadTDPCommands.UploadTDPFile(tdpFile, options));
+            Assert.Equal("Failed to upload TDP file.", UploadTDPCommands.ErrorMessage);
 
             Globals.UploadTdpExe = Path.Combine(m_work, "UploadTdpToServer.exe");
             System.IO.File.WriteAllText(tdpFile, "");

@@ -171,6 +171,7 @@ namespace Solrelia.InventorAddIn
                     m_numConfigs = 1;
                     m_configNameList.Add("Default");
                     m_configDescList.Add("Translate with default arguments.");
+                    m_configIdList.Add("");
                 }
             }
             catch (Exception ex)
@@ -470,6 +471,12 @@ namespace Solrelia.InventorAddIn
                 sel_index = 0;
             }
 
+            // clearing the list box leaves nothing selected
+            if (sel_index == -1)
+            {
+                return;
+            }
+
             projectDescTextBox.Text = m_projectDescList[sel_index];
             selectedProjectTextBox.Text = m_projectNameList[sel_index];
         }
@@ -486,6 +493,12 @@ namespace Solrelia.InventorAddIn
             {
                 // this situation shouldn't be hit but Team Study can have a habit of returning nothing
                 sel_index = 0;
+            }
+
+            // clearing the list box leaves nothing selected
+            if (sel_index == -1)
+            {
+                return;
             }
 
             configDescTextBox.Text = m_configDescList[sel_index];

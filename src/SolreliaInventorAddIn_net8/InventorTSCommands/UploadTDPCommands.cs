@@ -362,6 +362,12 @@ namespace Solrelia.InventorAddIn.Commands
 
                     uploadProcess.Start();
                     uploadProcess.WaitForExit();
+
+                    // a refused upload (bad server or login) exits with an error code
+                    if (uploadProcess.ExitCode != 0)
+                    {
+                        throw new System.Exception($"uploadtdp exited with code {uploadProcess.ExitCode}.");
+                    }
                 }
                 catch(System.Exception uploadException)
                 {
