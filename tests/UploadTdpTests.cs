@@ -204,7 +204,6 @@ namespace Solrelia.InventorAddIn.Tests
             Assert.Equal("Failed to upload TDP file.", UploadTDPCommands.ErrorMessage);
 
             Globals.UploadTdpExe = Path.Combine(m_work, "UploadTdpToServer.exe");
-            System.IO.File.WriteAllText(tdpFile, "");
             Assert.Equal(1, UploadTDPCommands.CreateTDPFile(folder, tdpFile));
             Assert.Equal("UploadTdpToServer.exe not found.", UploadTDPCommands.ErrorMessage);
             Assert.Equal(1, UploadTDPCommands.UploadTDPFile(tdpFile, options));
