@@ -397,7 +397,7 @@ namespace Solrelia.InventorAddIn
             }
             catch (Exception ex)
             {
-                Global.LogHandler.LogWarning($"Exception thrown when setting selected indices to 0:\n{ex.ToString()}");
+                Global.LogHandler.LogWarning($"Exception thrown when setting selected indices to 0:\n{ex}");
             }
 
             Global.LogHandler.LogInfo(m_uploadLogFile, "TDP upload dialog loaded.");

@@ -42,7 +42,7 @@ namespace Solrelia.InventorAddIn.Commands
             }
             catch (System.Exception refFilesException)
             {
-                LogHandler.LogError(LogHandler.UploadTDPLogFile, $"Failed to retrieve all referenced files.");
+                LogHandler.LogError(LogHandler.UploadTDPLogFile, "Failed to retrieve all referenced files.");
             }
 
             return result;
@@ -133,7 +133,7 @@ namespace Solrelia.InventorAddIn.Commands
             }
             catch (System.Exception copyFileException)
             {
-                LogHandler.LogError(LogHandler.UploadTDPLogFile, $"Error whilst copying files:\n\t{copyFileException.ToString()}");
+                LogHandler.LogError(LogHandler.UploadTDPLogFile, $"Error whilst copying files:\n\t{copyFileException}");
             }
 
             int numNotCopied = files.Count - numCopied;
@@ -199,8 +199,7 @@ namespace Solrelia.InventorAddIn.Commands
                 LogHandler.LogInfo(LogHandler.UploadTDPLogFile, "Creating TDP file with the following arguments:");
                 for (int argIndex = 0; argIndex < argList.Count; argIndex++)
                 {
-                    string arg = argList[argIndex];
-                    LogHandler.Log(LogHandler.UploadTDPLogFile, $"\targ[{argIndex}]: {arg}");
+                    LogHandler.Log(LogHandler.UploadTDPLogFile, $"\targ[{argIndex}]: {argList[argIndex]}");
                 }
 
                 try
@@ -240,7 +239,7 @@ namespace Solrelia.InventorAddIn.Commands
             catch(System.Exception createTdpException)
             {
                 ErrorMessage = "Failed to create TDP file.";
-                LogHandler.LogError(LogHandler.UploadTDPLogFile, $"{ErrorMessage}");
+                LogHandler.LogError(LogHandler.UploadTDPLogFile, ErrorMessage);
                 return 1;
             }
 
@@ -303,7 +302,7 @@ namespace Solrelia.InventorAddIn.Commands
                 {
                     if ((userOptions.projectName == "Common") || (userOptions.projectName == "Self"))
                     {
-                        argList.Add($"{userOptions.projectName}");
+                        argList.Add(userOptions.projectName);
                     }
                     else
                     {
@@ -313,7 +312,7 @@ namespace Solrelia.InventorAddIn.Commands
                 }
                 else
                 {
-                    argList.Add($"{defaultFolder}");
+                    argList.Add(defaultFolder);
                 }
 
                 // If we don't want to keep the TDP file, add 'delete' option
@@ -341,8 +340,7 @@ namespace Solrelia.InventorAddIn.Commands
                 for (int argIndex = 0; argIndex < argList.Count; argIndex++)
                 {
                     string logArg = argIndex == passwordIndex ? "********" : argList[argIndex];
-                    string argMsg = $"\targ[{argIndex}]: {logArg}";
-                    LogHandler.Log(LogHandler.UploadTDPLogFile, argMsg);
+                    LogHandler.Log(LogHandler.UploadTDPLogFile, $"\targ[{argIndex}]: {logArg}");
                 }
 
                 try
@@ -379,7 +377,7 @@ namespace Solrelia.InventorAddIn.Commands
             catch(System.Exception uploadTdpException)
             {
                 ErrorMessage = "Failed to upload TDP file.";
-                LogHandler.LogError(LogHandler.UploadTDPLogFile, $"{ErrorMessage}");
+                LogHandler.LogError(LogHandler.UploadTDPLogFile, ErrorMessage);
                 return 1;
             }
 

@@ -29,14 +29,14 @@ namespace Solrelia.InventorAddIn.SolreliaButtons
             }
             catch(Exception dialogException)
             {
-                MessageBox.Show($"Failed to launch TVP upload dialog.", "Error");
+                MessageBox.Show("Failed to launch TVP upload dialog.", "Error");
                 return;
             }
 
             switch (dialogResult)
             {
                 case DialogResult.OK:
-                    MessageBox.Show($"TDP file sent to server.", "Info");
+                    MessageBox.Show("TDP file sent to server.", "Info");
                     break;
                 case DialogResult.Abort:
                     MessageBox.Show(Commands.UploadTDPCommands.ErrorMessage, "Error");
